@@ -20,6 +20,7 @@
 #define NAME(prefix, name) JOIN(prefix, BOARD, name)
 #define TEXT(x) #x
 #define STRING(x) TEXT(x)
+#define INPUTS STRING(BOARD) ".inputs"
 
 typedef void (*interrupt_routine)(void *handle, uint8_t overflow, uint32_t source, uint32_t mask, void *args, uint32_t argsSize);
 
@@ -46,7 +47,7 @@ static int read_inputs(int index, uint16_t *levels)
 {
 	char line[256], *end;
 	int count = 0;
-	FILE *file = fopen(STRING(BOARD) ".inputs", "r");
+	FILE *file = fopen(INPUTS, "r");
 	if (file == NULL)
 		return 0;
 	while (count >= 0 && fgets(line, sizeof line, file) != NULL)
@@ -67,7 +68,7 @@ static int16_t board_levels(struct board *board, uint16_t *levels)
 	if (board == NULL)
 		return -1;
 	if (read_inputs(board->index, levels) <= board->index)
-		return fail(board, "board %d is not in %s", board->index, STRING(BOARD) ".inputs");
+		return fail(board, "board %d is not in %s", board->index, INPUTS);
 	return 0;
 }
 
