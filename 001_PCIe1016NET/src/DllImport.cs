@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using System.Text;
 
 namespace PCIe1016_NET
 {
@@ -11,11 +12,11 @@ namespace PCIe1016_NET
 		[DllImport("PCIe1016.dll")]
 		public static extern short i_PCIe1016_GetNumberOfBoards(out byte pb_NbrOfBoards);
 		[DllImport("PCIe1016.dll")]
-		public static extern short i_PCIe1016_GetBoardInformation(byte b_BoardIndex, UInt32 dw_IdentifierStringSize, out byte[] pc_Identifier, out UInt32 pdw_UINumber, out UInt32 pdw_DeviceNumber, out UInt32 pdw_BusNumber, out UInt32 pdw_BaseAddress0, out UInt32 pdw_BaseAddress1, out UInt32 pdw_BaseAddress2, out UInt32 pdw_BaseAddress3, out byte pb_Interrupt);
+		public static extern short i_PCIe1016_GetBoardInformation(byte b_BoardIndex, UInt32 dw_IdentifierStringSize, StringBuilder pc_Identifier, out UInt32 pdw_UINumber, out UInt32 pdw_DeviceNumber, out UInt32 pdw_BusNumber, out UInt32 pdw_BaseAddress0, out UInt32 pdw_BaseAddress1, out UInt32 pdw_BaseAddress2, out UInt32 pdw_BaseAddress3, out byte pb_Interrupt);
 		[DllImport("PCIe1016.dll")]
 		public static extern short i_PCIe1016_OpenBoardViaIndex(byte b_BoardIndex, out IntPtr ph_DeviceHandle);
 		[DllImport("PCIe1016.dll")]
-		public static extern short i_PCIe1016_OpenBoardViaIdentifier(out byte[] pc_Identifier, out IntPtr ph_DeviceHandle);
+		public static extern short i_PCIe1016_OpenBoardViaIdentifier(string pc_Identifier, out IntPtr ph_DeviceHandle);
 		[DllImport("PCIe1016.dll")]
 		public static extern short i_PCIe1016_CloseBoard(IntPtr h_DeviceHandle);
 		[DllImport("PCIe1016.dll")]

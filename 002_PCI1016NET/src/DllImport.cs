@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using System.Text;
 
 namespace PCI1016_NET
 {
@@ -12,13 +13,13 @@ namespace PCI1016_NET
         public static extern Int16 i_PCI1016_GetNumberOfBoards(out byte pb_NbrOfBoards);
 
         [DllImport("PCI1016.dll", EntryPoint = "i_PCI1016_GetBoardInformation")]
-        public static extern Int16 i_PCI1016_GetBoardInformation(byte b_BoardIndex, uint dw_IdentifierStringSize, out byte[] pc_Identifier, out uint pdw_UINumber, out uint pdw_DeviceNumber, out uint pdw_BusNumber, out uint pdw_BaseAddress0, out uint pdw_BaseAddress1, out uint pdw_BaseAddress2, out uint pdw_BaseAddress3, out byte pb_Interrupt);
+        public static extern Int16 i_PCI1016_GetBoardInformation(byte b_BoardIndex, uint dw_IdentifierStringSize, StringBuilder pc_Identifier, out uint pdw_UINumber, out uint pdw_DeviceNumber, out uint pdw_BusNumber, out uint pdw_BaseAddress0, out uint pdw_BaseAddress1, out uint pdw_BaseAddress2, out uint pdw_BaseAddress3, out byte pb_Interrupt);
 
         [DllImport("PCI1016.dll", EntryPoint = "i_PCI1016_OpenBoardViaIndex")]
         public static extern Int16 i_PCI1016_OpenBoardViaIndex(byte b_BoardIndex, out IntPtr ph_DeviceHandle);
 
         [DllImport("PCI1016.dll", EntryPoint = "i_PCI1016_OpenBoardViaIdentifier")]
-        public static extern Int16 i_PCI1016_OpenBoardViaIdentifier(out byte[] pc_Identifier, out IntPtr ph_DeviceHandle);
+        public static extern Int16 i_PCI1016_OpenBoardViaIdentifier(string pc_Identifier, out IntPtr ph_DeviceHandle);
 
         [DllImport("PCI1016.dll", EntryPoint = "i_PCI1016_CloseBoard")]
         public static extern Int16 i_PCI1016_CloseBoard(IntPtr h_DeviceHandle);
