@@ -56,7 +56,7 @@ namespace PCIe1016_NET
 			byte boardCount = 0;
 			if (DllImport.i_PCIe1016_GetNumberOfBoards(out boardCount) != 0)
 				return (-1);
-			return ((int) boardCount);
+			return (boardCount);
 		}
 
 		public string GetLastError()

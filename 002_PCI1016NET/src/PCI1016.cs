@@ -71,8 +71,7 @@ namespace PCI1016_NET
 
         public String GetLastError()
         {
-            IntPtr ptr = DllImport.pc_PCI1016_GetLastError(this.handle);
-            return Marshal.PtrToStringAnsi(ptr);
+            return Marshal.PtrToStringAnsi(DllImport.pc_PCI1016_GetLastError(this.handle));
         }
 
         protected virtual void OndummyEventReceived()
